@@ -71,7 +71,7 @@ namespace BlogBot.Forms
                         
             // Offered only for Tumblr blogs, and only when the Tumblr image filter setting isn't
             // "None".
-            ApplyTumblrFilterButton.Enabled = _blogItem.BlogType == BlogType.Tumblr && Settings.Default.FilterTumblrImages != "None";
+            ApplyTumblrFilterButton.Enabled = _blogItem.BlogType == Enums.BlogTypes.Tumblr && Settings.Default.FilterTumblrImages != "None";
             RetryDeadLinksButton.Enabled = _blogItem.DeadLinksCount > 0;
             
             if (_blogItem.Avatar != null)

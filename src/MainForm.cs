@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace BlogBot
+{
+    // SKELETON
+    public class MainForm : Form
+    {
+    }
+}

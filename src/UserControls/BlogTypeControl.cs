@@ -1,0 +1,8 @@
+namespace BlogBot.UserControls
+{
+    // SKELETON
+    public class BlogTypeControl : BaseNavigationControl
+    {
+        public Enums.BlogTypes BlogType { get; private set; }
+    }
+}
