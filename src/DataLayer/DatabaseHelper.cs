@@ -47,6 +47,7 @@ namespace BlogBot.DataLayer
         private int _numberOfActions;
         private SqlCeConnection _connection;
         private SqlCeTransaction _transaction;
+        private bool _rolledBack;
         private SqlCeDataReader _reader;
 
         public void CreateTransaction()
@@ -80,9 +81,9 @@ namespace BlogBot.DataLayer
                 }
                 catch (Exception exception)
                 {
-                    // Any failed command rolls back the whole transaction. The helper still holds
-                    // the transaction object, so Dispose will later call Commit on it.
-                    if (_transaction != null) _transaction.Rollback();
+                    // Any failed command rolls back the whole transaction, and Dispose then skips
+                    // the commit.
+                    if (_transaction != null) { _transaction.Rollback(); _rolledBack = true; }
                     throw DumpException(command, exception);
                 }
             }
@@ -113,7 +114,7 @@ namespace BlogBot.DataLayer
                 }
                 catch (Exception exception)
                 {
-                    if (_transaction != null) _transaction.Rollback();
+                    if (_transaction != null) { _transaction.Rollback(); _rolledBack = true; }
                     throw DumpException(command, exception);
                 }
             }
@@ -144,7 +145,7 @@ namespace BlogBot.DataLayer
                 }
                 catch (Exception exception)
                 {
-                    if (_transaction != null) _transaction.Rollback();
+                    if (_transaction != null) { _transaction.Rollback(); _rolledBack = true; }
                     throw DumpException(command, exception);
                 }
             }
@@ -247,7 +248,7 @@ namespace BlogBot.DataLayer
             }
             if (_transaction != null)
             {
-                _transaction.Commit();
+                if (!_rolledBack) _transaction.Commit();
                 _transaction.Dispose();
                 _transaction = null;
             }

@@ -28,8 +28,8 @@ namespace BlogBot.Engines
         /// </summary>
         public const int AutoretryIncrement = 3000;
         /// <summary>
-        /// The check is "count &lt;= limit", so a timing-out file gets eleven automatic retries
-        /// before the user or the TimeoutAction setting decides.
+        /// A timing-out file gets this many automatic retries before the user or the TimeoutAction
+        /// setting decides.
         /// </summary>
         public const int NumberOfAutoretries = 10;
 
@@ -441,7 +441,7 @@ namespace BlogBot.Engines
                         }
                         else if (ex.Status == WebExceptionStatus.Timeout)
                         {
-                            if (autoretriesCount <= NumberOfAutoretries)
+                            if (autoretriesCount < NumberOfAutoretries)
                             {
                                 // continue skips the user prompt below; the next pass sleeps
                                 // autoretryPause and then retries with autoretryTimeout.

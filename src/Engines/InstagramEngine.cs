@@ -19,9 +19,9 @@ namespace BlogBot.Engines
 
         private const string ClientId = "YOUR_INSTAGRAM_CLIENT_ID";
 
-        private const string SearchUserUrl = "https://api.instagram.com/v1/users/search";
-        private const string InfoUrl = "https://api.instagram.com/v1/users/{0}/";
-        private const string PhotoUrl = "https://api.instagram.com/v1/users/{0}/media/recent/";
+        private static string SearchUserUrl { get { return Settings.Default.InstagramApiAddress + "users/search"; } }
+        private static string InfoUrl { get { return Settings.Default.InstagramApiAddress + "users/{0}/"; } }
+        private static string PhotoUrl { get { return Settings.Default.InstagramApiAddress + "users/{0}/media/recent/"; } }
         private const string SearchUserQueryString = "client_id={0}&q={1}";
         private const string GeneralQueryString = "client_id={0}";
         private const string PhotoQueryString = "client_id={0}&count={1}&min_timestamp=0";
@@ -173,8 +173,8 @@ namespace BlogBot.Engines
 
                     if (parsedPhotoResponse.Ok)
                     {
-                        // A post older than OnlyDownloadFrom counts toward the stop condition, but
-                        // its images are still checked and queued below.
+                        // A post older than OnlyDownloadFrom counts toward the stop condition, and
+                        // its images are not queued unless a full scan was forced.
                         if (blogItem.OnlyDownloadFrom.HasValue)
                         {
                             if (parsedPhotoResponse.PostDate < blogItem.OnlyDownloadFrom)
@@ -182,6 +182,7 @@ namespace BlogBot.Engines
                                 if (!blogItem.ForceFullScan)
                                 {
                                     cont++;
+                                    parsedPhotoResponse.Images.Clear();
                                 }
                             }
                         }

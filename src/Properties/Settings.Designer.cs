@@ -122,36 +122,27 @@ namespace BlogBot.Properties {
             }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("https://api.tumblr.com/v2/")]
         public string TumblrApiAddress {
             get {
                 return ((string)(this["TumblrApiAddress"]));
             }
-            set {
-                this["TumblrApiAddress"] = value;
-            }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("https://api.instagram.com/v1/")]
         public string InstagramApiAddress {
             get {
                 return ((string)(this["InstagramApiAddress"]));
             }
-            set {
-                this["InstagramApiAddress"] = value;
-            }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("https://api.flickr.com/services/rest/")]
         public string FlickrApiAddress {
             get {
                 return ((string)(this["FlickrApiAddress"]));
-            }
-            set {
-                this["FlickrApiAddress"] = value;
             }
         }
     }

@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using BlogBot.Engines;
+using BlogBot.Properties;
+using Xunit;
+
+namespace BlogBot.Tests
+{
+    /// <summary>
+    /// The main window: the stored blogs at start, the status shown per progress report, and an
+    /// Update run against the web-service stand-in.
+    /// </summary>
+    public class MainWindowTests
+    {
+        public MainWindowTests()
+        {
+            TestEnvironment.Init();
+        }
+
+        private static BlogItem SaveBlog(string name, string folder)
+        {
+            var blogItem = new BlogItem(Guid.NewGuid(), Enums.BlogTypes.Instagram, name, name, folder, true, null);
+            new BlogBotDataLayer().SaveBlogItem(blogItem);
+            return blogItem;
+        }
+
+        [Fact]
+        public void ListsStoredBlogsAtStart()
+        {
+            var blogItem = SaveBlog("listed" + Guid.NewGuid().ToString("N"), Path.GetTempPath());
+            using (var form = new MainForm())
+            {
+                var item = form.BlogListView.Items.Cast<MainListViewItem>().Single(i => i.MyBlogItem.Id == blogItem.Id);
+                Assert.Equal(blogItem.BlogName, item.Text);
+                Assert.Equal("Instagram", item.SubItems[1].Text);
+            }
+        }
+
+        [Theory]
+        [InlineData(Enums.ProgressReportType.ScanningProgress, "MainListViewItemScanningPostStatus", 3L, 7L)]
+        [InlineData(Enums.ProgressReportType.DownloadingImage, "MainListViewItemDownloadingImageStatus", "a.jpg")]
+        [InlineData(Enums.ProgressReportType.ImageDownloaded, "MainListViewItemDownloadedImageStatus", "a.jpg")]
+        [InlineData(Enums.ProgressReportType.ScanAborted, "MainListViewItemScanAbortedStatus")]
+        [InlineData(Enums.ProgressReportType.DownloadAborted, "MainListViewItemDownloadAbortedStatus", "boom")]
+        [InlineData(Enums.ProgressReportType.RunPaused, "MainListViewItemPausedStatus")]
+        [InlineData(Enums.ProgressReportType.Timeout, "MainListViewItemDownloadTimeoutStatus", "a.jpg")]
+        [InlineData(Enums.ProgressReportType.PossibleNetworkError, "MainListViewItemDownloadErrorStatus", "boom")]
+        [InlineData(Enums.ProgressReportType.DownloadError, "MainListViewItemDownloadErrorStatus", "boom")]
+        [InlineData(Enums.ProgressReportType.Retrying, "MainListViewItemRetryingStatus", "a.jpg")]
+        public void ProgressReportSetsStatus(Enums.ProgressReportType reportType, string textName, params object[] textArgs)
+        {
+            var item = new MainListViewItem(new BlogItem {BlogName = "b", PendingImagesCount = 2});
+            var args = new RunProgressReportEventArgs(reportType) {FileName = "a.jpg", Exception = new Exception("boom"), CurrentCount = 3, TotalCount = 7};
+            item.UpdateStatus(args);
+            Assert.Equal(string.Format(Resources.ResourceManager.GetString(textName), textArgs), item.Status);
+            Assert.Equal("2", item.SubItems[3].Text);
+        }
+
+        [Fact]
+        public void UpdateDownloadsEnabledBlogsAndSavesCounts()
+        {
+            string root = TestAccounts.NewRoot();
+            TestAccounts.MakeAccount(root, "walker", 3);
+            string folder = Path.Combine(root, "downloads", "walker");
+            var blogItem = SaveBlog("walker", folder);
+            using (TestAccounts.StartStub(root))
+            using (var form = new MainForm())
+            {
+                // The run reports through the window's message loop, as under Application.Run.
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                form.Show();
+                // Blogs stored by other tests stay out of the run.
+                var item = form.BlogListView.Items.Cast<MainListViewItem>().Single(i => i.MyBlogItem.Id == blogItem.Id);
+                foreach (MainListViewItem other in form.BlogListView.Items)
+                {
+                    other.MyBlogItem.Enabled = other == item;
+                }
+                form.UpdateButton.PerformClick();
+                Assert.False(form.UpdateButton.Enabled);
+                var deadline = DateTime.Now.AddSeconds(60);
+                while (!form.UpdateButton.Enabled && DateTime.Now < deadline)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+
+                Assert.True(form.UpdateButton.Enabled);
+                Assert.Equal(3, Directory.GetFiles(folder).Length);
+                var saved = new BlogBotDataLayer().GetAllBlogItems().Single(b => b.Id == blogItem.Id);
+                Assert.Equal(3, saved.DownloadedImagesCount);
+                Assert.Equal(0, saved.PendingImagesCount);
+                Assert.NotNull(saved.LastScan);
+                Assert.Equal("3", item.SubItems[4].Text);
+                Assert.Contains(string.Format(Resources.MainFormUpdateDoneReportText, 3), form.RunStatusLabel.Text);
+            }
+        }
+    }
+}
