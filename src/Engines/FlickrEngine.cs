@@ -124,7 +124,7 @@ namespace BlogBot.Engines
                 string.Format("{0}?{1}", RestUrl,
                               string.Format(PhotoQueryString, ApiKey, blogItem.BlogUserId, PageSize, page));
             // count of totalPosts
-            int totalCount = 1;
+            int totalCount = 0;
             // while for url navigation (loop breaking inside)
             while (nextUrl != "")
             {

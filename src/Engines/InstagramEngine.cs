@@ -120,7 +120,7 @@ namespace BlogBot.Engines
                 string.Format("{0}?{1}", string.Format(PhotoUrl, blogItem.BlogUserId),
                               string.Format(PhotoQueryString, ClientId, blogItem.TotalPostCount));
             // count of totalPosts
-            int totalCount = 1;
+            int totalCount = 0;
             // while for url navigation (loop breaking inside)
             while (nextUrl != "")
             {

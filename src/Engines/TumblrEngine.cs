@@ -95,7 +95,7 @@ namespace BlogBot.Engines
                 string.Format("{0}?{1}", string.Format(PhotoUrl, blogAddress),
                               string.Format(PhotoQueryString, ApiKey, offset, PageSize));
             // count of totalPosts
-            int totalCount = 1;
+            int totalCount = 0;
             // while for url navigation (loop breaking inside)
             while (nextUrl != "")
             {

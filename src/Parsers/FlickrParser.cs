@@ -52,7 +52,11 @@ namespace BlogBot.Parsers
             }
             JToken person = json["person"];
             string realName = (string)person.SelectToken("realname._content");
-            blogItem.BlogName = String.IsNullOrEmpty(realName) ? (string)person.SelectToken("username._content") : realName;
+            // A stored blog keeps the name the user gave it.
+            if (String.IsNullOrEmpty(blogItem.BlogName))
+            {
+                blogItem.BlogName = String.IsNullOrEmpty(realName) ? (string)person.SelectToken("username._content") : realName;
+            }
             blogItem.TotalPostCount = (long?)person.SelectToken("photos.count._content") ?? 0;
             if (((int?)person["iconserver"] ?? 0) > 0)
             {

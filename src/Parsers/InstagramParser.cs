@@ -58,7 +58,11 @@ namespace BlogBot.Parsers
             }
             JToken data = json["data"];
             string fullName = (string)data["full_name"];
-            blogItem.BlogName = String.IsNullOrEmpty(fullName) ? (string)data["username"] : fullName;
+            // A stored blog keeps the name the user gave it.
+            if (String.IsNullOrEmpty(blogItem.BlogName))
+            {
+                blogItem.BlogName = String.IsNullOrEmpty(fullName) ? (string)data["username"] : fullName;
+            }
             blogItem.TotalPostCount = (long?)data.SelectToken("counts.media") ?? 0;
             avatarUrl = (string)data["profile_picture"] ?? "";
         }

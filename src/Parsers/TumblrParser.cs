@@ -41,7 +41,11 @@ namespace BlogBot.Parsers
             }
             JToken blog = json.SelectToken("response.blog");
             string title = (string)blog["title"];
-            blogItem.BlogName = String.IsNullOrEmpty(title) ? (string)blog["name"] : title;
+            // A stored blog keeps the name the user gave it.
+            if (String.IsNullOrEmpty(blogItem.BlogName))
+            {
+                blogItem.BlogName = String.IsNullOrEmpty(title) ? (string)blog["name"] : title;
+            }
             blogItem.TotalPostCount = (long?)blog["posts"] ?? 0;
             var updated = (long?)blog["updated"];
             if (updated.HasValue)

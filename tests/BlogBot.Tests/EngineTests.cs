@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -57,13 +58,15 @@ namespace BlogBot.Tests
         /// Scans (when asked) and downloads on a worker that is not running, so the reports arrive
         /// on this thread; an error question is answered with Abort instead of waiting.
         /// </summary>
-        private static void Run(BlogItem blogItem, bool scan, bool download)
+        private static List<RunProgressReportEventArgs> Run(BlogItem blogItem, bool scan, bool download)
         {
+            var reports = new List<RunProgressReportEventArgs>();
             DefaultEngine engine = EngineHelper.GetEngine(Enums.BlogTypes.Instagram);
             var worker = new BackgroundWorker {WorkerReportsProgress = true, WorkerSupportsCancellation = true};
             worker.ProgressChanged += (sender, e) =>
             {
                 var args = (RunProgressReportEventArgs)e.UserState;
+                reports.Add(args);
                 if (args.ReportType == Enums.ProgressReportType.DownloadError || args.ReportType == Enums.ProgressReportType.Timeout)
                 {
                     args.ErrorResolution = DialogResult.Abort;
@@ -77,6 +80,7 @@ namespace BlogBot.Tests
             {
                 engine.DoDownload(blogItem, worker);
             }
+            return reports;
         }
 
         [Fact]
@@ -104,7 +108,10 @@ namespace BlogBot.Tests
         public void ScanThenDownloadFetchesEveryPostOnce()
         {
             var blog = NewBlog("alice");
-            Run(blog, true, true);
+            blog.BlogName = "Alice's photos";
+            var reports = Run(blog, true, true);
+            Assert.Equal("Alice's photos", blog.BlogName);
+            Assert.Equal(3, reports.FindAll(r => r.ReportType == Enums.ProgressReportType.ScanningProgress).ConvertAll(r => r.CurrentCount).Max());
             var dataLayer = new BlogBotDataLayer();
             foreach (string source in Directory.GetFiles(Path.Combine(_root, "alice")))
             {
