@@ -52,7 +52,7 @@ namespace BlogBot.Tests
         /// <summary>
         /// Runs the action and returns the captions of the dialogs it opened, closing each.
         /// </summary>
-        private static List<string> Dialogs(Action action)
+        private static List<string> Dialogs(Action action, DialogResult answer = DialogResult.Cancel)
         {
             var before = Application.OpenForms.Cast<Form>().ToList();
             var captions = new List<string>();
@@ -62,7 +62,7 @@ namespace BlogBot.Tests
                 foreach (Form form in Application.OpenForms.Cast<Form>().Except(before).ToList())
                 {
                     captions.Add(form.Text);
-                    form.Close();
+                    form.DialogResult = answer;
                 }
             };
             timer.Start();
@@ -232,6 +232,42 @@ namespace BlogBot.Tests
             finally
             {
                 Settings.Default.FilterTumblrImages = setting;
+            }
+        }
+
+        [Fact]
+        public void RetryAndClearDeadLinksChangeTheDatabaseAndTheCounts()
+        {
+            TestEnvironment.Init();
+            string root = TestAccounts.NewRoot();
+            TestAccounts.MakeAccount(root, "someblog", 1);
+            using (TestAccounts.StartStub(root))
+            {
+                var dataLayer = new BlogBotDataLayer();
+                var blog = new BlogItem { Id = Guid.NewGuid(), BlogType = Enums.BlogTypes.Instagram, BlogUrl = "someblog", BlogName = "someblog", DownloadFolder = root, DeadLinksCount = 2 };
+                foreach (string url in new[] { "http://host/1.jpg", "http://host/2.jpg" })
+                {
+                    dataLayer.AddPendingImageUrl(blog, url);
+                    dataLayer.MovePendingImageUrlToDead(blog, url);
+                }
+                using (var form = new EditBlogForm(blog, false))
+                {
+                    form.Show();
+                    Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
+                    Assert.Equal(new[] { Resources.EditBlogFormRetryDeadLinksCaption }, Dialogs(() => Click(form, "RetryDeadLinksButton")));
+                    Assert.Equal(2, blog.PendingImagesCount);
+                    Assert.Equal(0, blog.DeadLinksCount);
+                    Assert.True(dataLayer.PendingImageUrlExists(blog, "http://host/2.jpg"));
+                    Assert.False(dataLayer.DeadImageUrlExists(blog, "http://host/2.jpg"));
+
+                    dataLayer.MovePendingImageUrlToDead(blog, "http://host/1.jpg");
+                    blog.DeadLinksCount = 1;
+                    Assert.Equal(new[] { Resources.ApplicationPleaseConfirmCaption, Resources.EditBlogFormMaintenanceDoneCaption },
+                                 Dialogs(() => Click(form, "ClearAllDeadLinksButton"), DialogResult.Yes));
+                    Assert.Equal(0, blog.DeadLinksCount);
+                    Assert.False(dataLayer.DeadImageUrlExists(blog, "http://host/1.jpg"));
+                    Assert.True(dataLayer.PendingImageUrlExists(blog, "http://host/2.jpg"));
+                }
             }
         }
     }
