@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Threading;
+using System.Collections.Generic;
 using BlogBot.Helpers;
 using BlogBot.Parsers;
 using BlogBot.Properties;
@@ -12,16 +12,11 @@ namespace BlogBot.Engines
     /// Flickr engine: finds the user's NSID, reads the profile, buddy icon and newest photo, then
     /// pages through the public photos to queue new image URLs.
     /// </summary>
-    public class FlickrEngine : DefaultEngine
+    public class FlickrEngine : PagedEngine
     {
         #region Urls and Signatures
 
         private const string ApiKey = "YOUR_FLICKR_API_KEY";
-
-        /// <summary>
-        /// Photos asked for per page.
-        /// </summary>
-        private const int PageSize = 20;
 
         private static string RestUrl { get { return Settings.Default.FlickrApiAddress; } }
         private const string UserUrl = "https://www.flickr.com/photos/{0}/";
@@ -103,156 +98,18 @@ namespace BlogBot.Engines
 
         #endregion
 
-        #region DoScan
+        #region Pages
 
-        public override void DoScan(BlogItem blogItem, BackgroundWorker currentWorker)
+        protected override string GetPageUrl(BlogItem blogItem, int page)
         {
-            // check url
-            CheckUrl(blogItem, false);
-
-            if (blogItem.Dead)
-            {
-                return;
-            }
-
-            // count of passed posts
-            int cont = 0;
-            // number of the page to parse
-            int page = 1;
-            // next url to parse
-            string nextUrl =
-                string.Format("{0}?{1}", RestUrl,
-                              string.Format(PhotoQueryString, ApiKey, blogItem.BlogUserId, PageSize, page));
-            // count of totalPosts
-            int totalCount = 0;
-            // while for url navigation (loop breaking inside)
-            while (nextUrl != "")
-            {
-                // check if user sent cancel
-                if (currentWorker.CancellationPending)
-                {
-                    return;
-                }
-                // check pause, no comments
-                bool pauseReported = false;
-                while (RunPaused)
-                {
-                    if (currentWorker.CancellationPending)
-                    {
-                        return;
-                    }
-                    if (pauseReported == false)
-                    {
-                        currentWorker.ReportProgress(0, RunProgressReportEventArgsFactory.GetPauseArgs());
-                    }
-                    pauseReported = true;
-                    Thread.Sleep(PauseSleepValue);
-                }
-                // ok report passed
-                currentWorker.ReportProgress(0, RunProgressReportEventArgsFactory.GetScanningProgressArgs(totalCount,
-                                                                                                          blogItem.
-                                                                                                              TotalPostCount));
-
-                // navigate
-                string response = WebHelper.GetResponse(nextUrl, "", WebHelper.RequestType.GET);
-                // Cleared before parsing, so a page that yields no Ok post, or a stop, ends the
-                // paging.
-                nextUrl = "";
-                // parse
-                var photoResponse = FlickrParser.ParsePhotoResponse(response);
-                // The page after this one, unless this one reaches the blog's photo count.
-                string followingUrl = page * PageSize < blogItem.TotalPostCount
-                                          ? string.Format("{0}?{1}", RestUrl,
-                                                          string.Format(PhotoQueryString, ApiKey, blogItem.BlogUserId, PageSize, page + 1))
-                                          : "";
-                page++;
-
-                foreach (LinkParsingResult parsedPhotoResponse in photoResponse)
-                {
-                    if (currentWorker.CancellationPending)
-                    {
-                        return;
-                    }
-                    totalCount++;
-                    // ok report passed
-                    currentWorker.ReportProgress(0,
-                                                 RunProgressReportEventArgsFactory.GetScanningProgressArgs(totalCount,
-                                                                                                           blogItem.
-                                                                                                               TotalPostCount));
-
-                    if (parsedPhotoResponse.Ok)
-                    {
-                        // A post older than OnlyDownloadFrom counts toward the stop condition, and
-                        // its images are not queued unless a full scan was forced.
-                        if (blogItem.OnlyDownloadFrom.HasValue)
-                        {
-                            if (parsedPhotoResponse.PostDate < blogItem.OnlyDownloadFrom)
-                            {
-                                if (!blogItem.ForceFullScan)
-                                {
-                                    cont++;
-                                    parsedPhotoResponse.Images.Clear();
-                                }
-                            }
-                        }
-
-                        foreach (string image in parsedPhotoResponse.Images)
-                        {
-                            if (currentWorker.CancellationPending)
-                            {
-                                return;
-                            }
-                            //add links and verify downloaded or dead
-                            var dataLayer = new BlogBotDataLayer();
-
-                            if (dataLayer.DownloadedImageUrlExists(blogItem, image) || dataLayer.PendingImageUrlExists(blogItem, image))
-                            {
-                                // a full scan that downloads all goes on through the history, otherwise stop on this link
-                                if (!blogItem.ForceFullScan || !blogItem.FullScanDownloadAll)
-                                {
-                                    cont++;
-                                    break;
-                                }
-                            }
-                            // A dead URL always stops the scan of this post's images, with no
-                            // count.
-                            if (dataLayer.DeadImageUrlExists(blogItem, image))
-                            {
-                                break;
-                            }
-                            if (!dataLayer.PendingImageUrlExists(blogItem, image))
-                            {
-                                dataLayer.AddPendingImageUrl(blogItem, image);
-                                cont = 0;
-                                blogItem.PendingImagesCount++;
-                            }
-                        }
-
-                        //temporaly matches between image count and post count
-                        if (cont >= Settings.Default.StopAfter && !blogItem.ForceFullScan)
-                        {
-                            nextUrl = "";
-                            break;
-                        }
-
-                        nextUrl = followingUrl;
-                    }
-                }
-                //sleep between requests
-                if (currentWorker.CancellationPending)
-                {
-                    return;
-                }
-                Thread.Sleep(Program.IsRegistered
-                                 ? Settings.Default.ThreadSleepValue
-                                 : Limitations.SleepValue);
-            }
-            // robotic note
-            blogItem.LastPostCount = blogItem.TotalPostCount;
-            blogItem.LastScan = DateTime.Now;
-            blogItem.ForceFullScan = false;
-            blogItem.FullScanDownloadAll = false;
+            return string.Format("{0}?{1}", RestUrl, string.Format(PhotoQueryString, ApiKey, blogItem.BlogUserId, PageSize, page + 1));
         }
+
+        protected override List<LinkParsingResult> ParsePage(string response)
+        {
+            return FlickrParser.ParsePhotoResponse(response);
+        }
+
         #endregion
 
     }
