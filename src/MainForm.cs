@@ -99,9 +99,10 @@ namespace BlogBot
                 if (editForm.ShowDialog(this) == DialogResult.OK)
                 {
                     new BlogBotDataLayer().SaveBlogItem(item.MyBlogItem);
-                    item.RefreshColumns();
                 }
             }
+            // The dialog's dead-link buttons change the counts however it was closed.
+            item.RefreshColumns();
         }
 
         private void DeleteButtonClick(object sender, EventArgs e)
@@ -144,6 +145,27 @@ namespace BlogBot
             _runStopped = false;
             SetRunning(true);
             StartNextBlog();
+        }
+
+        /// <summary>
+        /// Asks how the selected blog is scanned in full, flags it, and starts the same run as Update.
+        /// </summary>
+        private void FullScanButtonClick(object sender, EventArgs e)
+        {
+            var item = GetSelectedItem();
+            if (item == null)
+            {
+                return;
+            }
+            var answer = MessageBox.Show(this, string.Format(Resources.MainFormFullScanOptionText, item.MyBlogItem.BlogName), Resources.MainFormFullScanOptionCaption,
+                                         MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button3);
+            if (answer == DialogResult.Cancel)
+            {
+                return;
+            }
+            item.MyBlogItem.ForceFullScan = true;
+            item.MyBlogItem.FullScanDownloadAll = answer == DialogResult.Yes;
+            UpdateButtonClick(sender, e);
         }
 
         /// <summary>
@@ -263,6 +285,7 @@ namespace BlogBot
         private void SetRunning(bool running)
         {
             UpdateButton.Enabled = !running;
+            FullScanButton.Enabled = !running;
             PauseButton.Enabled = running;
             PauseButton.Checked = false;
             PauseButton.Text = "Pause";
@@ -293,6 +316,7 @@ namespace BlogBot
             this.EditButton = new System.Windows.Forms.ToolStripButton();
             this.DeleteButton = new System.Windows.Forms.ToolStripButton();
             this.UpdateButton = new System.Windows.Forms.ToolStripButton();
+            this.FullScanButton = new System.Windows.Forms.ToolStripButton();
             this.PauseButton = new System.Windows.Forms.ToolStripButton();
             this.StopButton = new System.Windows.Forms.ToolStripButton();
             this.BlogListView = new System.Windows.Forms.ListView();
@@ -312,6 +336,7 @@ namespace BlogBot
             this.DeleteButton,
             new System.Windows.Forms.ToolStripSeparator(),
             this.UpdateButton,
+            this.FullScanButton,
             this.PauseButton,
             this.StopButton});
             this.MainToolStrip.Name = "MainToolStrip";
@@ -339,6 +364,12 @@ namespace BlogBot
             this.UpdateButton.Name = "UpdateButton";
             this.UpdateButton.Text = "Update";
             this.UpdateButton.Click += new System.EventHandler(this.UpdateButtonClick);
+            // 
+            // FullScanButton
+            // 
+            this.FullScanButton.Name = "FullScanButton";
+            this.FullScanButton.Text = "Full scan";
+            this.FullScanButton.Click += new System.EventHandler(this.FullScanButtonClick);
             // 
             // PauseButton
             // 
@@ -408,6 +439,7 @@ namespace BlogBot
         internal System.Windows.Forms.ToolStripButton EditButton;
         internal System.Windows.Forms.ToolStripButton DeleteButton;
         internal System.Windows.Forms.ToolStripButton UpdateButton;
+        internal System.Windows.Forms.ToolStripButton FullScanButton;
         internal System.Windows.Forms.ToolStripButton PauseButton;
         internal System.Windows.Forms.ToolStripButton StopButton;
         internal System.Windows.Forms.ListView BlogListView;

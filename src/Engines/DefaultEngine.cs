@@ -375,7 +375,11 @@ namespace BlogBot.Engines
                             }
                         }
                         // When file is successfully downloaded we track it
-                        blogItem.DownloadedImagesCount = blogItem.DownloadedImagesCount + 1;
+                        // (a link that a full scan queued again is counted as downloaded already)
+                        if (!dataLayer.DownloadedImageUrlExists(blogItem, imageUrl))
+                        {
+                            blogItem.DownloadedImagesCount = blogItem.DownloadedImagesCount + 1;
+                        }
                         blogItem.PendingImagesCount = blogItem.PendingImagesCount - 1;
 
                         /*

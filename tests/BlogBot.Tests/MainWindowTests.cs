@@ -59,6 +59,21 @@ namespace BlogBot.Tests
             Assert.Equal("2", item.SubItems[3].Text);
         }
 
+        /// <summary>
+        /// Waits, through the window's message loop, until the run started by Update ends.
+        /// </summary>
+        private static void WaitForRun(MainForm form)
+        {
+            Assert.False(form.UpdateButton.Enabled);
+            var deadline = DateTime.Now.AddSeconds(60);
+            while (!form.UpdateButton.Enabled && DateTime.Now < deadline)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Assert.True(form.UpdateButton.Enabled);
+        }
+
         [Fact]
         public void UpdateDownloadsEnabledBlogsAndSavesCounts()
         {
@@ -79,15 +94,7 @@ namespace BlogBot.Tests
                     other.MyBlogItem.Enabled = other == item;
                 }
                 form.UpdateButton.PerformClick();
-                Assert.False(form.UpdateButton.Enabled);
-                var deadline = DateTime.Now.AddSeconds(60);
-                while (!form.UpdateButton.Enabled && DateTime.Now < deadline)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(20);
-                }
-
-                Assert.True(form.UpdateButton.Enabled);
+                WaitForRun(form);
                 Assert.Equal(3, Directory.GetFiles(folder).Length);
                 var saved = new BlogBotDataLayer().GetAllBlogItems().Single(b => b.Id == blogItem.Id);
                 Assert.Equal(3, saved.DownloadedImagesCount);
@@ -95,6 +102,55 @@ namespace BlogBot.Tests
                 Assert.NotNull(saved.LastScan);
                 Assert.Equal("3", item.SubItems[4].Text);
                 Assert.Contains(string.Format(Resources.MainFormUpdateDoneReportText, 3), form.RunStatusLabel.Text);
+            }
+        }
+
+        [Fact]
+        public void FullScanAsksFirstThenQueuesOlderPostsOrFetchesMissingFilesAgain()
+        {
+            string root = TestAccounts.NewRoot();
+            TestAccounts.MakeAccount(root, "archive", 3);
+            string folder = Path.Combine(root, "downloads", "archive");
+            var blogItem = SaveBlog("archive", folder);
+            // Added with "only posts published from now on": every post of the account is older.
+            blogItem.OnlyDownloadFrom = DateTime.Now;
+            new BlogBotDataLayer().SaveBlogItem(blogItem);
+            using (TestAccounts.StartStub(root))
+            using (var form = new MainForm())
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                form.Show();
+                var item = form.BlogListView.Items.Cast<MainListViewItem>().Single(i => i.MyBlogItem.Id == blogItem.Id);
+                foreach (MainListViewItem other in form.BlogListView.Items)
+                {
+                    other.MyBlogItem.Enabled = other == item;
+                }
+                Assert.Equal(new[] { Resources.MainFormNoBlogsSelectedCaption }, WizardAndDialogTests.Dialogs(() => form.FullScanButton.PerformClick()));
+                item.Selected = true;
+                Assert.Equal(new[] { Resources.MainFormFullScanOptionCaption }, WizardAndDialogTests.Dialogs(() => form.FullScanButton.PerformClick()));
+                Assert.True(form.UpdateButton.Enabled);
+                Assert.False(item.MyBlogItem.ForceFullScan);
+
+                // No: the older posts are queued and downloaded.
+                WizardAndDialogTests.Dialogs(() => form.FullScanButton.PerformClick(), DialogResult.No);
+                Assert.False(form.FullScanButton.Enabled);
+                WaitForRun(form);
+                Assert.Equal(3, Directory.GetFiles(folder).Length);
+                Assert.False(item.MyBlogItem.ForceFullScan);
+
+                // Yes: the links already downloaded are queued again, and only the missing files are fetched.
+                string kept = Path.Combine(folder, "archive_0.jpg");
+                File.SetLastWriteTimeUtc(kept, TestAccounts.NewestPostUtc);
+                File.Delete(Path.Combine(folder, "archive_1.png"));
+                File.Delete(Path.Combine(folder, "archive_2.jpg"));
+                WizardAndDialogTests.Dialogs(() => form.FullScanButton.PerformClick(), DialogResult.Yes);
+                WaitForRun(form);
+                Assert.Equal(3, Directory.GetFiles(folder).Length);
+                Assert.Equal(TestAccounts.NewestPostUtc, File.GetLastWriteTimeUtc(kept));
+                Assert.False(item.MyBlogItem.FullScanDownloadAll);
+                var saved = new BlogBotDataLayer().GetAllBlogItems().Single(b => b.Id == blogItem.Id);
+                Assert.Equal(new long[] { 0, 3 }, new[] { saved.PendingImagesCount, saved.DownloadedImagesCount });
+                Assert.Equal(new[] { "0", "3" }, new[] { item.SubItems[3].Text, item.SubItems[4].Text });
             }
         }
     }

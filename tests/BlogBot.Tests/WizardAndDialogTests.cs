@@ -52,7 +52,7 @@ namespace BlogBot.Tests
         /// <summary>
         /// Runs the action and returns the captions of the dialogs it opened, closing each.
         /// </summary>
-        private static List<string> Dialogs(Action action, DialogResult answer = DialogResult.Cancel)
+        internal static List<string> Dialogs(Action action, DialogResult answer = DialogResult.Cancel)
         {
             var before = Application.OpenForms.Cast<Form>().ToList();
             var captions = new List<string>();
@@ -236,7 +236,7 @@ namespace BlogBot.Tests
         }
 
         [Fact]
-        public void RetryAndClearDeadLinksChangeTheDatabaseAndTheCounts()
+        public void RetryAndClearDeadLinksChangeTheDatabaseAndTheMainListCountsEvenOnCancel()
         {
             TestEnvironment.Init();
             string root = TestAccounts.NewRoot();
@@ -244,27 +244,51 @@ namespace BlogBot.Tests
             using (TestAccounts.StartStub(root))
             {
                 var dataLayer = new BlogBotDataLayer();
-                var blog = new BlogItem { Id = Guid.NewGuid(), BlogType = Enums.BlogTypes.Instagram, BlogUrl = "someblog", BlogName = "someblog", DownloadFolder = root, DeadLinksCount = 2 };
+                var blog = new BlogItem(Guid.NewGuid(), Enums.BlogTypes.Instagram, "someblog", "someblog", root, true, null);
+                dataLayer.SaveBlogItem(blog);
                 foreach (string url in new[] { "http://host/1.jpg", "http://host/2.jpg" })
                 {
                     dataLayer.AddPendingImageUrl(blog, url);
                     dataLayer.MovePendingImageUrlToDead(blog, url);
                 }
-                using (var form = new EditBlogForm(blog, false))
+                using (var main = new MainForm())
                 {
-                    form.Show();
-                    Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
-                    Assert.Equal(new[] { Resources.EditBlogFormRetryDeadLinksCaption }, Dialogs(() => Click(form, "RetryDeadLinksButton")));
-                    Assert.Equal(2, blog.PendingImagesCount);
-                    Assert.Equal(0, blog.DeadLinksCount);
+                    main.Show();
+                    var row = main.BlogListView.Items.Cast<MainListViewItem>().Single(i => i.MyBlogItem.Id == blog.Id);
+                    row.Selected = true;
+                    // Opens the blog's edit dialog from the main window, presses the button and closes it with Cancel.
+                    Func<string, DialogResult, List<string>> maintainThenCancel = (button, answer) =>
+                    {
+                        List<string> captions = null;
+                        var timer = new Timer { Interval = 50 };
+                        timer.Tick += (sender, e) =>
+                        {
+                            var form = Application.OpenForms.OfType<EditBlogForm>().SingleOrDefault();
+                            if (form != null && form.Visible)
+                            {
+                                timer.Stop();
+                                Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
+                                captions = Dialogs(() => Click(form, button), answer);
+                                Click(form, "CloseButton");
+                            }
+                        };
+                        timer.Start();
+                        main.EditButton.PerformClick();
+                        timer.Dispose();
+                        return captions;
+                    };
+
+                    Assert.Equal(new[] { Resources.EditBlogFormRetryDeadLinksCaption }, maintainThenCancel("RetryDeadLinksButton", DialogResult.OK));
+                    Assert.Equal(new[] { "2", "0" }, new[] { row.SubItems[3].Text, row.SubItems[5].Text });
                     Assert.True(dataLayer.PendingImageUrlExists(blog, "http://host/2.jpg"));
                     Assert.False(dataLayer.DeadImageUrlExists(blog, "http://host/2.jpg"));
 
                     dataLayer.MovePendingImageUrlToDead(blog, "http://host/1.jpg");
-                    blog.DeadLinksCount = 1;
+                    row.MyBlogItem.PendingImagesCount = 1;
+                    row.MyBlogItem.DeadLinksCount = 1;
                     Assert.Equal(new[] { Resources.ApplicationPleaseConfirmCaption, Resources.EditBlogFormMaintenanceDoneCaption },
-                                 Dialogs(() => Click(form, "ClearAllDeadLinksButton"), DialogResult.Yes));
-                    Assert.Equal(0, blog.DeadLinksCount);
+                                 maintainThenCancel("ClearAllDeadLinksButton", DialogResult.Yes));
+                    Assert.Equal(new[] { "1", "0" }, new[] { row.SubItems[3].Text, row.SubItems[5].Text });
                     Assert.False(dataLayer.DeadImageUrlExists(blog, "http://host/1.jpg"));
                     Assert.True(dataLayer.PendingImageUrlExists(blog, "http://host/2.jpg"));
                 }
