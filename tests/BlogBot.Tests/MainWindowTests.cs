@@ -60,6 +60,22 @@ namespace BlogBot.Tests
         }
 
         /// <summary>
+        /// Shows the window and returns the blog's row; blogs stored by other tests stay out of its runs.
+        /// </summary>
+        private static MainListViewItem ShowWithOnlyEnabled(MainForm form, BlogItem blogItem)
+        {
+            // The run reports through the window's message loop, as under Application.Run.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            form.Show();
+            var item = form.BlogListView.Items.Cast<MainListViewItem>().Single(i => i.MyBlogItem.Id == blogItem.Id);
+            foreach (MainListViewItem other in form.BlogListView.Items)
+            {
+                other.MyBlogItem.Enabled = other == item;
+            }
+            return item;
+        }
+
+        /// <summary>
         /// Waits, through the window's message loop, until the run started by Update ends.
         /// </summary>
         private static void WaitForRun(MainForm form)
@@ -84,15 +100,7 @@ namespace BlogBot.Tests
             using (TestAccounts.StartStub(root))
             using (var form = new MainForm())
             {
-                // The run reports through the window's message loop, as under Application.Run.
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                form.Show();
-                // Blogs stored by other tests stay out of the run.
-                var item = form.BlogListView.Items.Cast<MainListViewItem>().Single(i => i.MyBlogItem.Id == blogItem.Id);
-                foreach (MainListViewItem other in form.BlogListView.Items)
-                {
-                    other.MyBlogItem.Enabled = other == item;
-                }
+                var item = ShowWithOnlyEnabled(form, blogItem);
                 form.UpdateButton.PerformClick();
                 WaitForRun(form);
                 Assert.Equal(3, Directory.GetFiles(folder).Length);
@@ -118,13 +126,7 @@ namespace BlogBot.Tests
             using (TestAccounts.StartStub(root))
             using (var form = new MainForm())
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                form.Show();
-                var item = form.BlogListView.Items.Cast<MainListViewItem>().Single(i => i.MyBlogItem.Id == blogItem.Id);
-                foreach (MainListViewItem other in form.BlogListView.Items)
-                {
-                    other.MyBlogItem.Enabled = other == item;
-                }
+                var item = ShowWithOnlyEnabled(form, blogItem);
                 Assert.Equal(new[] { Resources.MainFormNoBlogsSelectedCaption }, WizardAndDialogTests.Dialogs(() => form.FullScanButton.PerformClick()));
                 item.Selected = true;
                 Assert.Equal(new[] { Resources.MainFormFullScanOptionCaption }, WizardAndDialogTests.Dialogs(() => form.FullScanButton.PerformClick()));
