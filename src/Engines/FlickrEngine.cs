@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Drawing;
 using System.Collections.Generic;
 using BlogBot.Helpers;
 using BlogBot.Parsers;
@@ -72,25 +71,10 @@ namespace BlogBot.Engines
                         blogItem.LastUpdate = parsedPhotoResponse[0].PostDate;
                 }
 
-                // The avatar is fetched only on request or when none is stored, and any failure
-                // keeps the old avatar; it is scaled to 32 by 32.
+                // The avatar is fetched only on request or when none is stored.
                 if (loadAvatar || blogItem.Avatar == null)
                 {
-                    if (avatarUrl != "")
-                    {
-                        try
-                        {
-                            Image loadedAvatar = WebHelper.GetImage(avatarUrl);
-                            if (loadedAvatar != null)
-                            {
-                                var smallAvatar = new Bitmap(loadedAvatar, new Size(32, 32));
-                                blogItem.Avatar = smallAvatar;
-                            }
-                        }
-                        catch (Exception)
-                        {
-                        }
-                    }
+                    LoadAvatar(blogItem, avatarUrl);
                 }
             }
             blogItem.SmartEnable();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Threading;
 using BlogBot.Helpers;
 using BlogBot.Parsers;
@@ -25,6 +26,29 @@ namespace BlogBot.Engines
         protected abstract string GetPageUrl(BlogItem blogItem, int page);
 
         protected abstract List<LinkParsingResult> ParsePage(string response);
+
+        /// <summary>
+        /// Loads the avatar from the address, unless it is empty, scaled to 32 by 32; any failure keeps
+        /// the old avatar.
+        /// </summary>
+        protected static void LoadAvatar(BlogItem blogItem, string avatarUrl)
+        {
+            if (avatarUrl != "")
+            {
+                try
+                {
+                    Image loadedAvatar = WebHelper.GetImage(avatarUrl);
+                    if (loadedAvatar != null)
+                    {
+                        var smallAvatar = new Bitmap(loadedAvatar, new Size(32, 32));
+                        blogItem.Avatar = smallAvatar;
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
 
         #region DoScan
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using BlogBot.Helpers;
 using BlogBot.Parsers;
 using BlogBot.Properties;
@@ -44,22 +43,10 @@ namespace BlogBot.Engines
                      (blogItem.LastUpdate == null)))
                     blogItem.LastUpdate = lastUpdate;
 
-                // The avatar is fetched only on request or when none is stored, and any failure
-                // keeps the old avatar; it is scaled to 32 by 32.
+                // The avatar is fetched only on request or when none is stored.
                 if (loadAvatar || blogItem.Avatar == null)
                 {
-                    try
-                    {
-                        Image loadedAvatar = WebHelper.GetImage(string.Format(AvatarUrl, blogAddress));
-                        if (loadedAvatar != null)
-                        {
-                            var smallAvatar = new Bitmap(loadedAvatar, new Size(32, 32));
-                            blogItem.Avatar = smallAvatar;
-                        }
-                    }
-                    catch (Exception)
-                    {
-                    }
+                    LoadAvatar(blogItem, string.Format(AvatarUrl, blogAddress));
                 }
             }
             blogItem.SmartEnable();
