@@ -171,7 +171,11 @@ namespace BlogBot.Engines
         private void MyWorkerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // RunDone is raised before the worker is destroyed, so handlers still see the worker
-            // as it was when it finished.
+            // as it was when it finished. An error that ended the worker is reported first.
+            if ((e.Error != null) && (RunProgressReport != null))
+            {
+                RunProgressReport(this, RunProgressReportEventArgsFactory.GetDownloadAbortedArgs(e.Error));
+            }
             if (RunDone != null)
             {
                 RunDone(this, new EventArgs());
@@ -368,6 +372,7 @@ namespace BlogBot.Engines
                                 catch (Exception)
                                 {
                                 }
+                                outputFile.Refresh();
                                 if (!outputFile.Exists)
                                 {
                                     WebHelper.DownloadImageFile(imageUrl, filePath, SaveOption, secondsTimeout);
@@ -431,6 +436,8 @@ namespace BlogBot.Engines
                         if (ex.Status == WebExceptionStatus.NameResolutionFailure)
                         {
                             currentWorker.ReportProgress(0, RunProgressReportEventArgsFactory.GetPossibleNetworkErrorArgs(ex));
+                            // The link stays pending for the next run, and this run stops.
+                            currentWorker.CancelAsync();
                             break;
                         }
                         if (ex.Status == WebExceptionStatus.UnknownError)

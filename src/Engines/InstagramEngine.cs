@@ -222,6 +222,7 @@ namespace BlogBot.Engines
                         //temporaly matches between image count and post count
                         if (cont >= Settings.Default.StopAfter && !blogItem.ForceFullScan)
                         {
+                            nextUrl = "";
                             break;
                         }
 

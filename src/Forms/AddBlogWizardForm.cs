@@ -200,7 +200,7 @@ namespace BlogBot.Forms
 			// The FAT32 warning applies only to paths that start with a drive letter. For example,
 			// "D:\Blogs" gives driveName "D:\", which is checked. A UNC path fails the ":\" test
 			// and is never checked.
-			if (NewBlogItem.DownloadFolder.Length > 3)
+			if (NewBlogItem.DownloadFolder.Length >= 3)
 			{
 				string driveName = NewBlogItem.DownloadFolder.Substring(0, 3);
 				if (driveName.EndsWith(":\\") == true)

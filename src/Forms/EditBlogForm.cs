@@ -123,9 +123,13 @@ namespace BlogBot.Forms
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void OkButtonClick(object sender, EventArgs e)
         {
-            _blogItem.BlogName = NameTextBox.Text;
-            _blogItem.DownloadFolder = DownloadLocationTextBox.Text;
-            _blogItem.Enabled = EnabledCheckBox.Checked;
+            // With the folder box empty the closing is blocked, and the blog keeps its values.
+            if (!string.IsNullOrEmpty(DownloadLocationTextBox.Text))
+            {
+                _blogItem.BlogName = NameTextBox.Text;
+                _blogItem.DownloadFolder = DownloadLocationTextBox.Text;
+                _blogItem.Enabled = EnabledCheckBox.Checked;
+            }
 
             // Set before Close so the caller's ShowDialog returns OK. CloseButton returns Cancel
             // through its designer DialogResult.

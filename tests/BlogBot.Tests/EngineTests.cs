@@ -6,7 +6,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using BlogBot.DataLayer;
 using BlogBot.Engines;
 using BlogBot.Helpers;
 using BlogBot.Properties;
@@ -144,7 +146,7 @@ namespace BlogBot.Tests
         }
 
         [Fact]
-        public void AnImageThatIsNotFoundBecomesADeadLink()
+        public async Task AnImageThatIsNotFoundBecomesADeadLink_AndAnUnknownHostStaysPendingAndEndsTheRun()
         {
             var blog = NewBlog("alice");
             Run(blog, true, false);
@@ -155,6 +157,50 @@ namespace BlogBot.Tests
             Assert.Equal(1, blog.DeadLinksCount);
             Assert.Equal(2, blog.DownloadedImagesCount);
             Assert.Equal(0, blog.PendingImagesCount);
+
+            string unknown = "http://unknown-host.invalid/x.jpg";
+            new BlogBotDataLayer().AddPendingImageUrl(blog, unknown);
+            blog.PendingImagesCount = 1;
+            var run = Task.Run(() => Run(blog, false, true));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(TimeSpan.FromSeconds(60))));
+            Assert.Equal(Enums.ProgressReportType.PossibleNetworkError, (await run).Last().ReportType);
+            Assert.True(new BlogBotDataLayer().PendingImageUrlExists(blog, unknown));
+            Assert.Equal(1, blog.PendingImagesCount);
+        }
+
+        /// <summary>
+        /// Slow (about 30 s): the scan waits for SQLite's busy timeout before its insert fails.
+        /// </summary>
+        [Fact]
+        [Trait("Category", "Slow")]
+        public void AnErrorThatEndsTheWorkerIsReportedBeforeRunDone()
+        {
+            DefaultEngine engine = EngineHelper.GetEngine(Enums.BlogTypes.Instagram);
+            var reports = new List<RunProgressReportEventArgs>();
+            var done = new ManualResetEvent(false);
+            engine.RunProgressReport += (sender, args) =>
+            {
+                lock (reports)
+                {
+                    reports.Add(args);
+                }
+            };
+            engine.RunDone += (sender, args) => done.Set();
+            // made by the program's first use, before the other copy opens it
+            new BlogBotDataLayer();
+            // another copy of the program holds a write on the database while the scan queues links
+            using (var other = new DatabaseHelper("Data Source=" + Path.Combine(TestEnvironment.AppData, "BlogBot", "BlogBot.sdf")))
+            {
+                other.CreateTransaction();
+                other.ExecuteNonQuery("DELETE FROM [Pending] WHERE 1 = 0");
+                engine.StartScan(NewBlog("alice"));
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(90)));
+            }
+            lock (reports)
+            {
+                var aborted = reports.Single(r => r.ReportType == Enums.ProgressReportType.DownloadAborted);
+                Assert.Contains("locked", aborted.Exception.ToString());
+            }
         }
 
         [Fact]
