@@ -60,13 +60,35 @@ namespace BlogBot.Tests
         }
 
         /// <summary>
+        /// Posts to the window's own thread. Mono's WindowsFormsSynchronizationContext posts to the thread
+        /// that made the first control, and xUnit may run this test class on another thread.
+        /// </summary>
+        private class WindowContext : SynchronizationContext
+        {
+            private readonly Control _window;
+
+            public WindowContext(Control window)
+            {
+                _window = window;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                _window.BeginInvoke(d, new[] {state});
+            }
+        }
+
+        /// <summary>
         /// Shows the window and returns the blog's row; blogs stored by other tests stay out of its runs.
         /// </summary>
         private static MainListViewItem ShowWithOnlyEnabled(MainForm form, BlogItem blogItem)
         {
-            // The run reports through the window's message loop, as under Application.Run.
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // The run reports through the window's message loop, as under Application.Run. The dialogs that
+            // the window opens would otherwise put Mono's own context back.
             form.Show();
+            SynchronizationContext.SetSynchronizationContext(new WindowContext(form));
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            form.Disposed += (sender, e) => WindowsFormsSynchronizationContext.AutoInstall = true;
             var item = form.BlogListView.Items.Cast<MainListViewItem>().Single(i => i.MyBlogItem.Id == blogItem.Id);
             foreach (MainListViewItem other in form.BlogListView.Items)
             {
