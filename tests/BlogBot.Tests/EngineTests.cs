@@ -146,7 +146,7 @@ namespace BlogBot.Tests
         }
 
         [Fact]
-        public async Task AnImageThatIsNotFoundBecomesADeadLink_AndAnUnknownHostStaysPendingAndEndsTheRun()
+        public void AnImageThatIsNotFoundBecomesADeadLink_AndAnUnknownHostStaysPendingAndEndsTheRun()
         {
             var blog = NewBlog("alice");
             Run(blog, true, false);
@@ -162,8 +162,8 @@ namespace BlogBot.Tests
             new BlogBotDataLayer().AddPendingImageUrl(blog, unknown);
             blog.PendingImagesCount = 1;
             var run = Task.Run(() => Run(blog, false, true));
-            Assert.Same(run, await Task.WhenAny(run, Task.Delay(TimeSpan.FromSeconds(60))));
-            Assert.Equal(Enums.ProgressReportType.PossibleNetworkError, (await run).Last().ReportType);
+            Assert.True(run.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Equal(Enums.ProgressReportType.PossibleNetworkError, run.Result.Last().ReportType);
             Assert.True(new BlogBotDataLayer().PendingImageUrlExists(blog, unknown));
             Assert.Equal(1, blog.PendingImagesCount);
         }
